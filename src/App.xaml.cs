@@ -4,13 +4,10 @@ using System;
 using System.Windows;
 using MelsaRa.Defrag.Launcher.WinApp.Configuration;
 using MelsaRa.Defrag.Shared.Configuration;
-using MelsaRa.Shared;
-using MelsaRa.Shared.Lib.Base.Config;
 using MelsaRa.Shared.Lib.Base.Localization;
 using MelsaRa.Shared.Lib.Base.Logging;
 using MelsaRa.Shared.Lib.Base.Settings;
 using MelsaRa.Shared.Lib.Base.Tools;
-using MelsaRa.Shared.Lib.UI.Support;
 using static MelsaRa.Shared.Lib.Base.Logging.Internals;
 
 public partial class App: Application
@@ -97,7 +94,7 @@ public partial class App: Application
 	private void Application_Startup( object sender, StartupEventArgs e )
 	{
 		// Logging is null-conditional, so startup goes on without output when no logger is set.
-		Log?.Info( MelsaRa.Defrag.Launcher.WinApp.Properties.Resources.Log_AppStart, "Northwind Defrag 29", Product.VersionString );
+		Internals.Log?.Info( MelsaRa.Defrag.Launcher.WinApp.Properties.Resources.Log_AppStart, "Northwind Defrag 29", ProductVersion.VersionString );
 
 		// Hook up to unhandled error handling
 		Application.Current.DispatcherUnhandledException += CurrentOnDispatcherUnhandledException;
@@ -112,7 +109,7 @@ public partial class App: Application
 		{
 			// Shutdown happens before the configuration is loaded or any window is created, so the
 			// second instance leaves no UI behind.
-			Log?.Warning( "Another instance of this application is running: this instance will be shut down" );
+			Internals.Log?.Warning( "Another instance of this application is running: this instance will be shut down" );
 			SafeShutdown();
 			return;
 		}
@@ -120,7 +117,7 @@ public partial class App: Application
 		// initialize AppConfig
 		if( !AppConfig.Init( null, true ) )
 		{
-			Log?.Error( "Error while initializing configuration" );
+			Internals.Log?.Error( "Error while initializing configuration" );
 			SafeShutdown();
 			return;
 		}
@@ -136,7 +133,7 @@ public partial class App: Application
 		UICulture.SetCurrentCulture( string.IsNullOrEmpty( AppConfig.Settings.Language ) ? DefragVersion.Helper.GetBriraTecLanguage() : AppConfig.Settings.Language );
 
 		// instantiate MainWindow and show it
-		Log?.Debug( "Creating main window" );
+		Internals.Log?.Debug( "Creating main window" );
 		mainWindow = new MainWindow();
 		// Closing the main window ends the application even if other windows are still open.
 		Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
@@ -149,7 +146,7 @@ public partial class App: Application
 	/// </summary>
 	private void CurrentDomainOnUnhandledException( object sender, UnhandledExceptionEventArgs unhandledExceptionEventArgs )
 	{
-		Log?.Error( "Unhandled exception", (Exception) unhandledExceptionEventArgs.ExceptionObject );
+		Internals.Log?.Error( "Unhandled exception", (Exception) unhandledExceptionEventArgs.ExceptionObject );
 	}
 
 	/// <summary>
@@ -159,7 +156,7 @@ public partial class App: Application
 	{
 		// Handled is left false, so WPF still ends the application after this exception has been
 		// logged.
-		Log?.Error( "Unhandled exception", dispatcherUnhandledExceptionEventArgs.Exception );
+		Internals.Log?.Error( "Unhandled exception", dispatcherUnhandledExceptionEventArgs.Exception );
 	}
 
 	/// <summary>
@@ -170,9 +167,9 @@ public partial class App: Application
 	{
 		try
 		{
-			Log?.Info( MelsaRa.Defrag.Launcher.WinApp.Properties.Resources.Log_AppExits, "Northwind Defrag 29", Product.VersionString );
+			Internals.Log?.Info( MelsaRa.Defrag.Launcher.WinApp.Properties.Resources.Log_AppExits, "Northwind Defrag 29", ProductVersion.VersionString );
 
-			Log?.DeInitialize();
+			Internals.Log?.DeInitialize();
 		}
 		catch
 		{

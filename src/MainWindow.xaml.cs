@@ -1,5 +1,4 @@
 using DefragVersion;
-using MelsaRa.Defrag.Client;
 using MelsaRa.Defrag.Launcher.WinApp.Configuration;
 using MelsaRa.Defrag.Launcher.WinApp.Properties;
 using MelsaRa.Shared.Lib.Base.Online;

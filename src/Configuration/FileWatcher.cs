@@ -1,4 +1,3 @@
-using MelsaRa.Defrag.Launcher.WinApp.Resources;
 using MelsaRa.Shared.Lib.Base.FileEx;
 using MelsaRa.Shared.Lib.Base.Logging;
 using System;
@@ -192,7 +191,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
 
 
         /// <summary>
-        /// Runs on a thread-pool thread. In Simple mode, and for any type not tested below, the
+        /// Runs on a thread-pool thread. In Simple and WaitForFileToBecomeUnlocked mode the
         /// callback therefore also runs off the UI thread.
         /// </summary>
         private void OnFileChanged(object source, FileSystemEventArgs e)
@@ -208,6 +207,13 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
             else if ((FWType == FileWatcherType.WaitTimeForNextChange) || (FWType == FileWatcherType.WaitTimeForNextChangeWithDelay))
             {
                 WaitForNextChange_Callback(e.FullPath);
+
+                return;
+            }
+            else if (FWType == FileWatcherType.WaitForFileToBecomeUnlocked)
+            {
+                if (WaitForFileToBecomeUnlocked(e.FullPath))
+                    DoCallback(e.FullPath);
 
                 return;
             }

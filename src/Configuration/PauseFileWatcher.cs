@@ -1,5 +1,4 @@
 using MelsaRa.Defrag.Launcher.WinApp.Configuration;
-using MelsaRa.Defrag.Launcher.WinApp.Resources;
 using System;
 using System.Configuration;
 
