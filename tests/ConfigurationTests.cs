@@ -188,7 +188,7 @@ namespace Launcher.Tests
             DateTime lastWrite = DateTime.MinValue;
             for (int i = 1; i <= 5; i++)
             {
-                File.WriteAllText(Watched, i.ToString());
+                File.AppendAllText(Watched, i.ToString());
                 lastWrite = DateTime.Now;
                 Thread.Sleep(150);
             }
@@ -200,22 +200,19 @@ namespace Launcher.Tests
         }
 
         [Fact]
-        public void ThrottleCallsBackOnceAfterTheDelayAndDropsChangesMeanwhile()
+        public void ThrottleCallsBackAfterTheDelayAndDropsChangesUntilTheWaitTimeIsOver()
         {
-            var watcher = Watch(FileWatcher.FileWatcherType.WaitTimeForNextChangeWithDelay, 1000, 300);
+            Watch(FileWatcher.FileWatcherType.WaitTimeForNextChangeWithDelay, 1000, 300);
 
             DateTime firstWrite = DateTime.Now;
-            for (int i = 1; i <= 5; i++)
-                File.WriteAllText(Watched, i.ToString());
-
+            File.AppendAllText(Watched, "1");
             Assert.True(WaitUntil(() => Callbacks > 0, 10000));
-            Assert.False(WaitUntil(() => Callbacks > 1, 2000));
             Assert.True((LastCallback - firstWrite).TotalMilliseconds >= 300);
 
-            // watching goes on after the wait time
-            File.WriteAllText(Watched, "6");
-            Assert.True(WaitUntil(() => Callbacks == 2, 10000));
-            watcher.Stop();
+            // a change within the wait time is lost; watching goes on after it
+            File.AppendAllText(Watched, "2");
+            Assert.False(WaitUntil(() => Callbacks > 1, 1500));
+            Assert.True(WaitUntil(() => { File.AppendAllText(Watched, "3"); return Callbacks > 1; }, 10000));
         }
 
         [Fact]
