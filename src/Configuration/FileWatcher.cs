@@ -42,6 +42,8 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
 
         private FileWatcherType FWType;
 
+        private bool Paused;
+
         private const int MAXRETRYCOUNT = 10;
 
         #endregion
@@ -77,6 +79,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
 
             if (watcher != null)
             {
+                Paused = false;
                 watcher.EnableRaisingEvents = true;
             }
         }
@@ -88,6 +91,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
         {
             if (watcher != null)
             {
+                Paused = true;
                 watcher.EnableRaisingEvents = false;
             }
         }
@@ -96,6 +100,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
         {
             if (watcher != null)
             {
+                Paused = false;
                 watcher.EnableRaisingEvents = true;
             }
         }
@@ -286,7 +291,11 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
                         Thread.Sleep(TimeInMilliseconds);
                     }
 
-                    watcher.EnableRaisingEvents = true;
+                    // Stop may have dropped the watcher and Pause may hold it off meanwhile.
+                    if (watcher != null && !Paused)
+                    {
+                        watcher.EnableRaisingEvents = true;
+                    }
 
                 }).Start();
             }
