@@ -170,7 +170,8 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 
 				// A non-string value makes the cast throw, and that is caught and reported as
 				// null, as if not installed.
-				return (string)registryKey?.GetValue("InstallLocation");
+				using (registryKey)
+					return (string)registryKey?.GetValue("InstallLocation");
 			}
 			catch
 			{

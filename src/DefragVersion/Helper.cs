@@ -98,12 +98,12 @@ namespace DefragVersion
 		}
 
 		/// <summary>
-		/// When both subkeys exist the second one wins; neither key is closed here.
+		/// When both subkeys exist the second one wins.
 		/// </summary>
 		public static object GetProductProperty(string property)
 		{
-			RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{372806CA-AE32-4A49-9CC1-EF9E3AB28D5C}");
-			RegistryKey registryKey2 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{1262E82C-9C97-4EF8-872F-60CC38AEA7CB}");
+			using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{372806CA-AE32-4A49-9CC1-EF9E3AB28D5C}");
+			using RegistryKey registryKey2 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{1262E82C-9C97-4EF8-872F-60CC38AEA7CB}");
 			if (!(registryKey2 is null))
 			{
 				return registryKey2.GetValue(property);
@@ -116,12 +116,14 @@ namespace DefragVersion
 			string productEdition = GetProductEdition();
 			// A null edition concatenates as an empty string, so the lookup falls back to the "30"
 			// key itself.
-			return Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\30\\" + productEdition)?.GetValue(property);
+			using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\30\\" + productEdition);
+			return registryKey?.GetValue(property);
 		}
 
 		public static object GetProductGlobalProperty(string property)
 		{
-			return Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag")?.GetValue(property);
+			using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag");
+			return registryKey?.GetValue(property);
 		}
 
 		public static string GetProductDirectory()
