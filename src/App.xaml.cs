@@ -122,15 +122,17 @@ public partial class App: Application
 			return;
 		}
 
-		InitLanguage();
-
 		// handle command line parameters
 		AppStart.ParseParameters( e.Args );
 
+		InitLanguage();
+
 		Args = e.Args;
 
-		// Apply UI culture
-		UICulture.SetCurrentCulture( string.IsNullOrEmpty( AppConfig.Settings.Language ) ? DefragVersion.Helper.GetBriraTecLanguage() : AppConfig.Settings.Language );
+		// Apply UI culture: the launcher's own language, else the product's, where neither a
+		// parameter nor the user settings gave one
+		if( string.IsNullOrEmpty( AppStart.Param.LangCode ) && string.IsNullOrEmpty( BasicUserSettings.LanguageCulture ) )
+			UICulture.SetCurrentCulture( string.IsNullOrEmpty( AppConfig.Settings.Language ) ? DefragVersion.Helper.GetBriraTecLanguage() : AppConfig.Settings.Language );
 
 		// instantiate MainWindow and show it
 		Internals.Log?.Debug( "Creating main window" );
