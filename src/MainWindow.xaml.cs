@@ -87,7 +87,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 
 		private void Init_Launcher()
 		{
-			if (GetAppApth() == null)
+			if (GetAppPath() == null)
 			{
 				MessageBoxEx.Show(Properties.Resources.MsgBox_InstallationMissing_Text, Properties.Resources.MsgBox_InstallationMissing_Title,
 					MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -138,7 +138,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 			// Any choice other than Classic launches the modern executable.
 			string fileToBeLaunched = AppConfig.Settings.LaunchChoice == MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Classic ? "oodcnt.exe" : "BriraTecMUI.exe";
 
-			string appPath = GetAppApth();
+			string appPath = GetAppPath();
 			if (appPath != null)
 			{
 				string path = System.IO.Path.Combine(appPath, fileToBeLaunched);
@@ -160,7 +160,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 			}
 		}
 
-		private string GetAppApth()
+		private string GetAppPath()
 		{
 			try
 			{
