@@ -136,7 +136,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 		private void LaunchApp()
 		{
 			// Any choice other than Classic launches the modern executable.
-			string fileToBeLaunched = AppConfig.Settings.LaunchChoice == MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Classic ? "oodcnt.exe" : "BriraTecMUI.exe";
+			string fileToBeLaunched = AppConfig.Settings.LaunchChoice == MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Classic ? Globals.BriraTecClassicApplicationFile : Globals.BriraTecMUIApplicationFile;
 
 			string appPath = GetAppPath();
 			if (appPath != null)

@@ -122,7 +122,7 @@ namespace DefragVersion
 
 		public static object GetProductGlobalProperty(string property)
 		{
-			using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag");
+			using RegistryKey registryKey = Registry.LocalMachine.OpenSubKey(DefragBaseRegKey);
 			return registryKey?.GetValue(property);
 		}
 
