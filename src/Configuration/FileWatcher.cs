@@ -301,7 +301,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
             }
         }
 
-        private void DoCallback(string d)
+        private void DoCallback(string fullPath)
         {
             // make callback - if set
             FileHasChanged_Callback?.Invoke();

@@ -49,17 +49,17 @@ namespace DefragVersion
 		/// </summary>
 		public static string GetBriraTecLanguage()
 		{
-			RegistryKey value = null;
+			RegistryKey registryKey = null;
 			try
 			{
 				// The first subkey is preferred here, while GetProductProperty prefers the second;
 				// with both present the two can disagree.
-				value = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{372806CA-AE32-4A49-9CC1-EF9E3AB28D5C}");
-				if (value is null)
+				registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{372806CA-AE32-4A49-9CC1-EF9E3AB28D5C}");
+				if (registryKey is null)
 				{
-					value = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{1262E82C-9C97-4EF8-872F-60CC38AEA7CB}");
+					registryKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\O&O\\O&O Defrag\\{1262E82C-9C97-4EF8-872F-60CC38AEA7CB}");
 				}
-				if ((value?.GetValue("InstalledProductLanguage") as string)?.Equals("GER", StringComparison.InvariantCultureIgnoreCase) ?? false)
+				if ((registryKey?.GetValue("InstalledProductLanguage") as string)?.Equals("GER", StringComparison.InvariantCultureIgnoreCase) ?? false)
 				{
 					return "de";
 				}
@@ -71,13 +71,12 @@ namespace DefragVersion
 			}
 			finally
 			{
-				value?.Close();
+				registryKey?.Close();
 			}
 		}
 
 		public static string GetLanguage()
 		{
-			RegistryKey value = null;
 			try
 			{
 				// Any exception from the lookup falls through to "en", so unlike
@@ -89,10 +88,6 @@ namespace DefragVersion
 			}
 			catch
 			{
-			}
-			finally
-			{
-				value?.Close();
 			}
 			return "en";
 		}
