@@ -30,7 +30,7 @@ public partial class App: Application
 	/// <summary>
 	/// Parameters of our App
 	/// </summary>
-	static MelsaRa.Defrag.Shared.Configuration.AppStartUI AppStart = new();
+	static AppStartUI AppStart = new();
 
 	private string[] Args;
 

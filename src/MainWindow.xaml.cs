@@ -107,13 +107,13 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 
 				if (AppConfig.Settings.RememberChoice)
 				{
-					if (AppConfig.Settings.LaunchChoice == MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Modern)
+					if (AppConfig.Settings.LaunchChoice == Settings.LaunchChoiceEnum.Modern)
 					{
 						LaunchModern();
 					}
 					// After a successful launch Shutdown is pending, but a failed one shows an
 					// error and leaves the window open.
-					if (AppConfig.Settings.LaunchChoice == MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Classic)
+					if (AppConfig.Settings.LaunchChoice == Settings.LaunchChoiceEnum.Classic)
 					{
 						LaunchClassic();
 					}
@@ -123,20 +123,20 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 
 		private void LaunchModern()
 		{
-			AppConfig.Settings.LaunchChoice = MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Modern;
+			AppConfig.Settings.LaunchChoice = Settings.LaunchChoiceEnum.Modern;
 			LaunchApp();
 		}
 
 		private void LaunchClassic()
 		{
-			AppConfig.Settings.LaunchChoice = MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Classic;
+			AppConfig.Settings.LaunchChoice = Settings.LaunchChoiceEnum.Classic;
 			LaunchApp();
 		}
 
 		private void LaunchApp()
 		{
 			// Any choice other than Classic launches the modern executable.
-			string fileToBeLaunched = AppConfig.Settings.LaunchChoice == MelsaRa.Defrag.Launcher.WinApp.Configuration.Settings.LaunchChoiceEnum.Classic ? Globals.BriraTecClassicApplicationFile : Globals.BriraTecMUIApplicationFile;
+			string fileToBeLaunched = AppConfig.Settings.LaunchChoice == Settings.LaunchChoiceEnum.Classic ? Globals.BriraTecClassicApplicationFile : Globals.BriraTecMUIApplicationFile;
 
 			string appPath = GetAppPath();
 			if (appPath != null)

@@ -33,7 +33,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp
 		{
 			get
 			{
-				return string.Format(MelsaRa.Defrag.Launcher.WinApp.Properties.Resources.About_Version, VersionString);
+				return string.Format(Properties.Resources.About_Version, VersionString);
 			}
 		}
 

@@ -70,7 +70,7 @@ namespace MelsaRa.Defrag.Launcher.WinApp.Configuration
             {
                 Internals.Log?.Debug("Loading settings from {0}", Filename);
 
-                if (MelsaRa.Shared.Lib.Base.FileEx.LockedFile.WaitForFileToRead(Filename))
+                if (LockedFile.WaitForFileToRead(Filename))
                 {
                     using (var fileStream = new FileStream(Filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
